@@ -94,6 +94,19 @@ namespace KSoIndicBD.Tests
         }
 
         [Fact]
+        public void RecuperaLaSesionCaidaConElLoginGuardado()
+        {
+            using Servidor reiniciado = new Servidor(8532);
+            using KSoIndic kso = Conecta(reiniciado);
+            reiniciado.Dispose();
+            reiniciado.Inicia();
+            object ownerData = null, parametros = DBNull.Value;
+            Assert.Equal(DBNull.Value, kso.AS_ApplyUpdates("Turnos", "noche", 0, out int errorCount, ref ownerData));
+            object registros = kso.AS_GetRecords("Turnos", -1, out int recsOut, 0, null, ref parametros, ref ownerData);
+            Assert.Equal("noche", Encoding.UTF8.GetString((byte[])registros));
+        }
+
+        [Fact]
         public void SinServidorElLoginFallaYDisposeAbortaElCanal()
         {
             KSoIndic kso = new KSoIndic();

@@ -28,7 +28,7 @@ namespace KSoIndicBD
         {
             Set_Appserver(g_valueA, g_valueB);
 
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 0)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }

@@ -14,6 +14,7 @@ using KSoIndicBD.ServiceReference;
 
 namespace AppServer
 {
+    // IncludeExceptionDetailInFaults: else Mono sends a FaultException's text as a generic internal error.
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class KSoIndicWCF : IKSoIndicWCF
     {

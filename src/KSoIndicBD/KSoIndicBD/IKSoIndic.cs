@@ -7,7 +7,7 @@ namespace KSoIndicBD
     [ComVisible(true)]
     public interface IKSoIndic
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String direccionServidor, String nombreServicio);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

@@ -21,12 +21,12 @@ namespace KSoIndicBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_direccionServidor;
+        private string g_nombreServicio;
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_direccionServidor, g_nombreServicio);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 0)
             {
@@ -36,11 +36,11 @@ namespace KSoIndicBD
 
         #region Metodos Implementados WCF: KSoIndic
 
-        public void Set_Appserver(String valueA, String valueB)
+        public void Set_Appserver(String direccionServidor, String nombreServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = (new ServiceWrapper<IKSoIndicWCF>(valueA, valueB)).Channel;
+            g_direccionServidor = direccionServidor;
+            g_nombreServicio = nombreServicio;
+            com = (new ServiceWrapper<IKSoIndicWCF>(direccionServidor, nombreServicio)).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)

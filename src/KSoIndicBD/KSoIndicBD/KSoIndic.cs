@@ -347,9 +347,9 @@ namespace KSoIndicBD
             try
             {
                 Object[] pDataOUTINT;
-                int retLogin = com.Generic(arrArgumentos, out pDataOUTINT);
+                int retGeneric = com.Generic(arrArgumentos, out pDataOUTINT);
                 pDataOUT = pDataOUTINT;
-                return retLogin;
+                return retGeneric;
             }
             catch (System.ServiceModel.FaultException e)
             {

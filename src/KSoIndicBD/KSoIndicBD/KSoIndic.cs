@@ -202,8 +202,7 @@ namespace KSoIndicBD
         {
             try
             {
-                object oGetParams = com.AS_GetParams(ProviderName, ref OwnerData);
-                return oGetParams;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -212,8 +211,7 @@ namespace KSoIndicBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object oGetParams = com.AS_GetParams(ProviderName, ref OwnerData);
-                return oGetParams;
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException e)
             {
@@ -453,8 +451,7 @@ namespace KSoIndicBD
             try
             {
                 Object[] pDataINConv = (Object[])pDataIN;
-                int retGenerarRMT = com.GenerarRMT(pDataINConv);
-                return retGenerarRMT;
+                return com.GenerarRMT(pDataINConv);
             }
             catch (System.ServiceModel.FaultException e)
             {
